@@ -1,7 +1,6 @@
 // Stand-in: the three iTextSharp 5 members that PdfOperate.cs calls and the served port
 // iTextSharp.LGPLv2.Core holds under other names. Each one hands on to the port's member.
 using iTextSharp.text;
-using iTextSharp.text.pdf;
 
 namespace iTextSharp.text.pdf
 {
