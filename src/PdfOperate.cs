@@ -30,7 +30,9 @@ namespace OpticalFiberEndFaceDetector
         {
             String reshapedString = "";
             //step 1 : convert input String to unishort[]
-            ushort[] value = new ushort[test.Length];
+            // Pinned, so the pointer below stays valid after its fixed block ends, and one longer
+            // than the text, so the native code finds the terminating zero.
+            ushort[] value = GC.AllocateArray<ushort>(test.Length + 1, pinned: true);
             for (int i = 0; i < test.Length; i++)
             {
                 value[i] = test[i];
@@ -39,10 +41,9 @@ namespace OpticalFiberEndFaceDetector
             IntPtr pointer = GetPtrFormUshortArray(value);
             //step 3:Sent pointer to the Dll persian reshape
             ushort[] buf = new ushort[test.Length + 10];
-            // Callers only pass non-empty text; for an empty string, value[0] would fall outside
-            // the zero-length array. Both reverse flags go as 0, and the reshaped result comes
-            // back in buf.
+            // Both reverse flags go as 0, and the reshaped result comes back in buf.
             persianReshape(pointer, 0, 0, buf);
+            GC.KeepAlive(value);
             for (int i = 0; i < buf.Length; i++)
             {
                 if (buf[i] != 0)
@@ -245,8 +246,8 @@ namespace OpticalFiberEndFaceDetector
             cell = new iTextSharp.text.pdf.PdfPCell(phrase);
             cell.Colspan = colSpan;
             cell.Rowspan = rowSpan;
-            cell.HorizontalAlignment = iTextSharp.text.Element.ALIGN_CENTER;
-            cell.VerticalAlignment = iTextSharp.text.Element.ALIGN_MIDDLE;
+            cell.HorizontalAlignment = hAlignment;
+            cell.VerticalAlignment = vAlignment;
             cell.BorderColor = new iTextSharp.text.pdf.CMYKColor(1f, 0f, 0f, 0f);
             cell.BackgroundColor = color;
             pdfTable.AddCell(cell);
