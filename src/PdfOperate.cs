@@ -164,7 +164,7 @@ namespace OpticalFiberEndFaceDetector
         }
         //set phrase wit content
 
-        public void setPhrase(string content, float size,bool t)
+        public void setPhrase(string content, float size,bool rightToLeft)
         {
             // With no base font or a non-positive size, the previous phrase stays and the next
             // cell reuses it.
@@ -177,13 +177,13 @@ namespace OpticalFiberEndFaceDetector
                 {
                     if (content.Length > 0)
                         content = this.GetSpecialString(content);
-                    content = BidiConverter.Convert(content,t,true);
+                    content = BidiConverter.Convert(content,rightToLeft,true);
                 }
                 phrase = new iTextSharp.text.Phrase(content, font);
             }
 
         }
-        public void setPhrase(string content, float size, bool pass ,bool t)
+        public void setPhrase(string content, float size, bool pass ,bool rightToLeft)
         {
             // Failed results get their own red font; the shared font field is left as it was.
             if (pass)
@@ -193,7 +193,7 @@ namespace OpticalFiberEndFaceDetector
                 {
                     if (content.Length > 0)
                         content = this.GetSpecialString(content);
-                    content = BidiConverter.Convert(content, t, true);
+                    content = BidiConverter.Convert(content, rightToLeft, true);
                 }
                 phrase = new iTextSharp.text.Phrase(content, font);
             }
@@ -204,7 +204,7 @@ namespace OpticalFiberEndFaceDetector
                 {
                     if (content.Length > 0)
                         content = this.GetSpecialString(content);
-                    content = BidiConverter.Convert(content, t, true);
+                    content = BidiConverter.Convert(content, rightToLeft, true);
                 }
                 phrase = new iTextSharp.text.Phrase(content, f);
             }
