@@ -288,12 +288,11 @@ namespace OpticalFiberEndFaceDetector
     
         //add leading
  
-        public void AddLeading(int a ,int b)
+        public void AddLeading(int fixedLeading ,int multipliedLeading)
         {
             iTextSharp.text.Paragraph p = new iTextSharp.text.Paragraph();
-            // An empty paragraph with fixed leading a and multiplied leading b only adds vertical
-            // space.
-            p.SetLeading(a, b);
+            // An empty paragraph with this fixed and multiplied leading only adds vertical space.
+            p.SetLeading(fixedLeading, multipliedLeading);
             document.Add(p);
         }
         //add pdf table
