@@ -313,11 +313,11 @@ namespace OpticalFiberEndFaceDetector
             // without it.
             try
             {
-                iTextSharp.text.Image jpg = iTextSharp.text.Image.GetInstance(path);
-                jpg.ScaleToFit(width, height);
+                iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(path);
+                image.ScaleToFit(width, height);
                 // Coordinates are in points from the page's bottom-left corner.
-                jpg.SetAbsolutePosition(absoluteX,absoluteY);
-                document.Add(jpg);
+                image.SetAbsolutePosition(absoluteX,absoluteY);
+                document.Add(image);
             }
             catch (Exception)
             {
@@ -331,10 +331,10 @@ namespace OpticalFiberEndFaceDetector
         {
             try
             {
-                iTextSharp.text.Image jpg = iTextSharp.text.Image.GetInstance(imgBuffer, true);
-                jpg.ScaleToFit(width, height);
-                jpg.SetAbsolutePosition(absoluteX, absoluteY);
-                document.Add(jpg);
+                iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(imgBuffer, true);
+                image.ScaleToFit(width, height);
+                image.SetAbsolutePosition(absoluteX, absoluteY);
+                document.Add(image);
             }
             catch (Exception)
             {
