@@ -26,21 +26,21 @@ namespace OpticalFiberEndFaceDetector
             }
         }
         //return the reshaped string
-        public string GetSpecialString(string test)
+        public string GetSpecialString(string text)
         {
             String reshapedString = "";
             //step 1 : convert input String to unishort[]
             // Pinned, so the pointer below stays valid after its fixed block ends, and one longer
             // than the text, so the native code finds the terminating zero.
-            ushort[] value = GC.AllocateArray<ushort>(test.Length + 1, pinned: true);
-            for (int i = 0; i < test.Length; i++)
+            ushort[] value = GC.AllocateArray<ushort>(text.Length + 1, pinned: true);
+            for (int i = 0; i < text.Length; i++)
             {
-                value[i] = test[i];
+                value[i] = text[i];
             }
             //step 2:find pointer from Array of ushort
             IntPtr pointer = GetPtrFormUshortArray(value);
             //step 3:Sent pointer to the Dll persian reshape
-            ushort[] buf = new ushort[test.Length + 10];
+            ushort[] buf = new ushort[text.Length + 10];
             // Both reverse flags go as 0, and the reshaped result comes back in buf.
             persianReshape(pointer, 0, 0, buf);
             GC.KeepAlive(value);
